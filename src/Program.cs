@@ -1,6 +1,8 @@
+using System.IO;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.FileProviders;
 using torriRo.Common;
 
 var builder = WebApplication.CreateBuilder(args);
@@ -11,6 +13,8 @@ privetecConfig.AgencyConnection = builder.Configuration.GetConnectionString("Age
 var app = builder.Build();
 app.UseExceptionHandler("/Home/Error");
 app.UseStaticFiles();
+// Client libraries installed by npm (package.json) are served under /lib.
+app.UseStaticFiles(new StaticFileOptions { FileProvider = new PhysicalFileProvider(Path.Combine(app.Environment.ContentRootPath, "node_modules")), RequestPath = "/lib" });
 app.UseRouting();
 app.MapControllerRoute("default", "{controller=Home}/{action=Index}/{id?}");
 app.Run();
