@@ -44,6 +44,7 @@ namespace torriRo.Tests
             // Both forms post the country, and the Update form's inputs are not disabled.
             Assert.Equal(2, Regex.Matches(stored, "name=\"COUNTRY\"").Count);
             Assert.DoesNotContain(" disabled />", stored);
+            Assert.DoesNotContain("field-validation-error", stored);
             var unknown = await Client.GetAsync("/AgentMaster/AddEditAgent?AutoId=999999");
             Assert.Equal("/AgentMaster", unknown.RequestMessage.RequestUri.AbsolutePath);
             Assert.Contains(privetecConfig.MsgDataNotFound, await unknown.Content.ReadAsStringAsync());

@@ -228,6 +228,7 @@ namespace torriRo.Controllers
             }
             else
             {
+                ModelState.Clear(); //the query binds only AutoId, so its validation errors do not belong on the page.
                 return View(_agentMaster);
             }
             
