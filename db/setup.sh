@@ -17,4 +17,4 @@ as_postgres psql -tAc "SELECT 1 FROM pg_roles WHERE rolname = 'torriro'" | grep 
     || as_postgres psql -c "CREATE ROLE torriro LOGIN PASSWORD 'torriro'"
 as_postgres psql -tAc "SELECT 1 FROM pg_database WHERE datname = 'torriro'" | grep -q 1 \
     || as_postgres createdb -O torriro torriro
-PGPASSWORD=torriro psql -q -h localhost -U torriro -d torriro -v ON_ERROR_STOP=1 -f schema.sql
+PGOPTIONS=--client-min-messages=warning PGPASSWORD=torriro psql -q -h localhost -U torriro -d torriro -v ON_ERROR_STOP=1 -f schema.sql
