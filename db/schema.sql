@@ -13,12 +13,16 @@ CREATE TABLE IF NOT EXISTS "AGENT_MASTER" (
     "ADDRESS1" varchar(100),
     "ADDRESS2" varchar(100),
     "STATE" varchar(50),
-    "LAST_UPDATE" date,
+    "LAST_UPDATE" timestamptz,
     "LAST_UPDATE_BY" varchar(20) DEFAULT 'NOT SET',
     "CREATED_BY" varchar(20) DEFAULT 'NOT SET',
     "CREATED_DATE" timestamptz DEFAULT now(),
     "LAST_MODIFIED_NATURE" varchar(50) DEFAULT 'privetecNG App'
 );
+
+-- A database made when LAST_UPDATE was a date gets the timestamp the concurrency token needs.
+DROP VIEW IF EXISTS "V_AGENT_MASTER";
+ALTER TABLE "AGENT_MASTER" ALTER COLUMN "LAST_UPDATE" TYPE timestamptz;
 
 CREATE OR REPLACE VIEW "V_AGENT_MASTER" AS
     SELECT "AutoId", "AGENT_NAME", "AGENT_CODE", "COUNTRY", "COMM_RATE", "ADDRESS1", "ADDRESS2", "STATE", "LAST_UPDATE"

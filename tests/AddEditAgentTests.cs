@@ -72,12 +72,14 @@ namespace torriRo.Tests
             (string, string)[] Edit(string name, string lastUpdate) =>
                 new[] { ("AutoId", id.ToString()), ("AGENT_NAME", name), ("COUNTRY", "FR"), ("AGENT_CODE", code), ("COMM_RATE", "3"), ("LastUpdate", lastUpdate) };
 
-            var (_, html) = await Submit("Update", Edit("updated agent", ""));
-            Assert.Contains("Successfully saved changes.", html);
             // The Update and Delete forms of the page that comes back carry the new LastUpdate.
-            var lastUpdate = Regex.Matches(html, "name=\"LastUpdate\" value=\"([^\"]*)\"").Select(m => m.Groups[1].Value).Distinct().Single();
-            Assert.Equal(DateTime.UtcNow.ToString("yyyy-MM-dd"), lastUpdate);
-            (_, html) = await Submit("Update", Edit("stale agent", "2001-01-01"));
+            string Token(string page) => Regex.Matches(page, "name=\"LastUpdate\" value=\"([^\"]*)\"").Select(m => m.Groups[1].Value).Distinct().Single();
+            var (_, html) = await Submit("Update", Edit("first agent", ""));
+            var first = Token(html);
+            (_, html) = await Submit("Update", Edit("updated agent", first));
+            Assert.Contains("Successfully saved changes.", html);
+            var lastUpdate = Token(html);
+            (_, html) = await Submit("Update", Edit("stale agent", first));
             Assert.Contains(privetecConfig.ExMsgRecChanged, html);
             using (var db = Db())
             {

@@ -80,13 +80,16 @@ namespace torriRo.Tests
             string Edit(string name, string lastUpdate) =>
                 $"{{\"action\":\"update\",\"value\":{{\"AutoId\":{id},\"AGENT_NAME\":\"{name}\",\"AGENT_CODE\":\"{code}\",\"COUNTRY\":\"SG\",\"COMM_RATE\":4,\"LastUpdate\":{lastUpdate}}}}}";
 
-            Assert.Equal(HttpStatusCode.OK, (await Post("AddUpdateAgent", Edit("after", "null"))).status);
-            Assert.Equal(HttpStatusCode.BadRequest, (await Post("AddUpdateAgent", Edit("stale", "\"2001-01-01T00:00:00\""))).status);
+            var first = (await Post("AddUpdateAgent", Edit("first", "null"))).body.GetProperty("LastUpdate").GetRawText();
+            // Two users holding the same token on the same day: the one who saves first wins.
+            var (status, body) = await Post("AddUpdateAgent", Edit("after", first));
+            Assert.Equal(HttpStatusCode.OK, status);
+            Assert.Equal(HttpStatusCode.BadRequest, (await Post("AddUpdateAgent", Edit("stale", first))).status);
 
             using var db = Db();
             var saved = db.AgentMasters.Where(a => a.AutoId == id)
                 .Select(a => new { a.AGENT_NAME, a.COUNTRY, a.LastUpdate, By = EF.Property<string>(a, "LastUpdateBy") }).Single();
-            Assert.Equal(("after", "SG", DateTime.UtcNow.Date, "TESTUSER"), (saved.AGENT_NAME, saved.COUNTRY, saved.LastUpdate, saved.By));
+            Assert.Equal(("after", "SG", body.GetProperty("LastUpdate").GetDateTime(), "TESTUSER"), (saved.AGENT_NAME, saved.COUNTRY, saved.LastUpdate, saved.By));
         }
 
         [Fact]

@@ -114,9 +114,16 @@ namespace torriRo.BO
 
             // Query without tracking to determine whether master record exists
             _Agency.ChangeTracker.QueryTrackingBehavior = QueryTrackingBehavior.NoTracking;
-            var recToDel = _Agency.AgentMasters.SingleOrDefault(d => d.AutoId == agentRec.AutoId);
-            // Tracking is restored at once so later queries behave normally.
-            _Agency.ChangeTracker.QueryTrackingBehavior = QueryTrackingBehavior.TrackAll;
+            AgentMaster recToDel;
+            try
+            {
+                recToDel = _Agency.AgentMasters.SingleOrDefault(d => d.AutoId == agentRec.AutoId);
+            }
+            finally
+            {
+                // Tracking is restored at once, even when the query fails, so later queries behave normally.
+                _Agency.ChangeTracker.QueryTrackingBehavior = QueryTrackingBehavior.TrackAll;
+            }
 
             if (recToDel == null)
             {

@@ -16,7 +16,7 @@ namespace torriRo.Common
         /// </summary>
         [ConcurrencyCheck]
         [Display(Name = "Last updated date time")]
-        [Column("LAST_UPDATE", TypeName = "date")]
+        [Column("LAST_UPDATE", TypeName = "timestamp with time zone")]
         public DateTime? LastUpdate { get; set; }
     }
 }

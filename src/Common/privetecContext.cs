@@ -101,8 +101,10 @@ namespace torriRo.Common
         {
             // Get logged userid here
             var loginUserid = "TESTUSER";
-            // One timestamp per save keeps all entries in a batch consistent.
+            // One timestamp per save keeps all entries in a batch consistent. It is cut to whole
+            // milliseconds, which the database and the browser keep exactly, so it comes back as the same token.
             var timeNow = DateTime.UtcNow;
+            timeNow = timeNow.AddTicks(-(timeNow.Ticks % TimeSpan.TicksPerMillisecond));
 
             // Track Concurrecy and add created date updated date details before saving
             foreach (var entry in ChangeTracker.Entries<privetecAudit>())

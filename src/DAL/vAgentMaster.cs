@@ -20,7 +20,7 @@ namespace torriRo.DAL
         public String ADDRESS2 { get; set; }
         public String STATE { get; set; }
 
-        [Column("LAST_UPDATE", TypeName = "date")]
+        [Column("LAST_UPDATE", TypeName = "timestamp with time zone")]
         public DateTime? LastUpdate { get; set; }
     }
 }
