@@ -9,6 +9,9 @@ if ! command -v pg_ctlcluster >/dev/null || [ -z "$(ls /usr/lib/postgresql 2>/de
 fi
 version=$(ls /usr/lib/postgresql | sort -n | tail -n 1)
 pg_lsclusters -h | grep -q "^$version main" || pg_createcluster "$version" main
+# A server that was killed can leave its socket lock behind, naming a PID that still shows as a zombie.
+read -r _ _ port status _ <<< "$(pg_lsclusters -h | grep "^$version main ")"
+if [ "$status" = down ]; then rm -f "/var/run/postgresql/.s.PGSQL.$port.lock"; fi
 pg_ctlcluster "$version" main start 2>/dev/null || pg_ctlcluster "$version" main status >/dev/null
 
 as_postgres() { runuser -u postgres -- "$@"; }
