@@ -22,9 +22,9 @@ namespace torriRo.BO
 
         public AgentBO()
         {
-            var dBCOntextQptions = new DbContextOptionsBuilder<AgentContext>();
-            dBCOntextQptions.UseNpgsql(privetecConfig.AgencyConnection);
-            AgentContext db = new AgentContext(dBCOntextQptions.Options);
+            var dbContextOptions = new DbContextOptionsBuilder<AgentContext>();
+            dbContextOptions.UseNpgsql(privetecConfig.AgencyConnection);
+            AgentContext db = new AgentContext(dbContextOptions.Options);
             // InitializeBO counts the list view here, so building this object queries the
             // database.
             InitializeBO(db, db.AgentMasters, db.ListAgentMasters);
