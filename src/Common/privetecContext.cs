@@ -22,7 +22,7 @@ namespace torriRo.Common
                 // moment, not each insert's time.
                 var timeNow = DateTime.UtcNow;
                 // Set all audit tracking field default property values
-                // Lest not tightly bind properties to the specific entity class through EntityFxRelationalPropertyExtensions.HasDefaultValue()
+                // Lest not tightly bind properties to the specific entity class through RelationalPropertyBuilderExtensions.HasDefaultValue()
                 foreach (var enttype in modelBuilder.Model.GetEntityTypes().Where(e => typeof(privetecAudit).IsAssignableFrom(e.ClrType)))
                 {
                     modelBuilder.Entity(enttype.ClrType)
@@ -71,7 +71,7 @@ namespace torriRo.Common
                 cex.Entries.Single().Reload();
                 var persistValue = cex.Entries.Single().GetDatabaseValues(); // entity dead meanwhile
 
-                #region EntFx Updation Concurency Handling
+                #region EF Updation Concurency Handling
                 // For EF updation concurrency behaviour: https://github.com/aspnet/EntityFramework/issues/7340
                 // concurrency token exception - To set in db context https://msdn.microsoft.com/en-us/data/jj593739.aspx
 
