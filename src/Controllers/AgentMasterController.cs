@@ -401,7 +401,7 @@ namespace torriRo.Controllers
             dataRequest.Take = privetecConfig.LookupRecCount;
             dataRequest.Skip = 0;
 
-            if (dataRequest.Where != null && ((object)dataRequest.Where[0]) != null)
+            if (dataRequest.Where != null && dataRequest.Where[0] != null)
             {
                 foreach (WhereFilter item in dataRequest.Where)
                 {
