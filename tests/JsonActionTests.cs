@@ -11,11 +11,11 @@ using Xunit;
 namespace torriRo.Tests
 {
     /// <summary>
-    /// The JSON jobs of the agent list.
+    /// The JSON actions of the agent list.
     /// </summary>
-    public class JsonJobTests : AppTests
+    public class JsonActionTests : AppTests
     {
-        public JsonJobTests(WebApplicationFactory<Program> factory) : base(factory) { }
+        public JsonActionTests(WebApplicationFactory<Program> factory) : base(factory) { }
 
         [Fact]
         public async Task GetAgentViewList_GivesOnePageAndTheFilteredCount()
